@@ -37,6 +37,7 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
         private IReadOnlyDictionary<CapabilityTypes, BaseCapability> _capabilites;
         private GatesheadConfigurationResponse _gatesheadConfiguration;
         private Dictionary<string, string> _cardMethodInfo;
+        private static string RecentUsedMethodFilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), FolderProgramDataGHPath, RecentUsedMethodFileJson);
         #endregion private fields
 
         #region constructor
@@ -570,7 +571,7 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
         /// <param name="instMethodsList">List of instrument methods used</param>
         public void UpdateInstrumentMethodsUsedToJson(IList<string> instMethodsList)
         {
-            var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), FolderProgramDataGHPath, RecentUsedMethodFileJson);
+            var path = RecentUsedMethodFilePath;
             
             if(instMethodsList != null)
             {
@@ -579,8 +580,17 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
                     var recentUsedMethodNames = JsonConvert.DeserializeObject<string[]>(File.ReadAllText(path)).ToList();
                     instMethodsList = instMethodsList.Concat(recentUsedMethodNames).Distinct().Take(3).ToList();
                 }
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
                 File.WriteAllText(path, JsonConvert.SerializeObject(instMethodsList));
             }
+        }
+
+        /// <summary>
+        /// Gets the instrument methods used, as UpdateInstrumentMethodsUsedToJson keeps them
+        /// </summary>
+        public string[] GetInstrumentMethodsUsedFromJson()
+        {
+            return File.Exists(RecentUsedMethodFilePath) ? JsonConvert.DeserializeObject<string[]>(File.ReadAllText(RecentUsedMethodFilePath)) : new string[0];
         }
 
         #endregion public properties
