@@ -124,7 +124,8 @@ namespace BrimerelFisher.Xcalibur.StandIn
         /// <inheritdoc />
         public Task<bool> StartEquilibration(string cardId, string methodFileName)
         {
-            return Task.FromResult(RequireCard(cardId));
+            RequireCard(cardId);
+            return Task.FromResult(true);
         }
 
         /// <inheritdoc />
@@ -176,14 +177,12 @@ namespace BrimerelFisher.Xcalibur.StandIn
         /// <summary>Tells the service that a device's status changed.</summary>
         public void ChangeDeviceStatus() => DeviceStatusChangedEventRaised?.Invoke(this, new DeviceStatusChangedEventArgs());
 
-        private bool RequireCard(string cardId)
+        private void RequireCard(string cardId)
         {
             if (cardId == null || !Cards.ContainsKey(cardId))
             {
                 throw new FaultException($"GH card '{cardId}' is not known to the service");
             }
-
-            return true;
         }
 
         private static T Validate<T>(IEnumerable<string> methods) where T : MethodValidationResponse, new()

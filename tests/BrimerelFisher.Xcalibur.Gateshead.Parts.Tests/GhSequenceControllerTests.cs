@@ -176,6 +176,7 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Tests
                 controller.UpdateInstrumentMethodsUsedToJson(new[] { "a", "b" });
                 Assert.Equal(new[] { "a", "b" }, controller.GetInstrumentMethodsUsedFromJson());
                 controller.UpdateInstrumentMethodsUsedToJson(new[] { "c", "a" });
+                Assert.Equal(new[] { "c", "a", "b" }, controller.GetInstrumentMethodsUsedFromJson());
                 controller.UpdateInstrumentMethodsUsedToJson(new[] { "d" });
                 Assert.Equal(new[] { "d", "c", "a" }, controller.GetInstrumentMethodsUsedFromJson());
             }
