@@ -590,7 +590,8 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
         /// </summary>
         public string[] GetInstrumentMethodsUsedFromJson()
         {
-            return File.Exists(RecentUsedMethodFilePath) ? JsonConvert.DeserializeObject<string[]>(File.ReadAllText(RecentUsedMethodFilePath)) : new string[0];
+            var path = RecentUsedMethodFilePath;
+            return File.Exists(path) ? JsonConvert.DeserializeObject<string[]>(File.ReadAllText(path)) : new string[0];
         }
 
         #endregion public properties
