@@ -156,7 +156,7 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Services
             _systemMonitorClient.DeviceStatusChangedEventRaised += SystemMonitorClient_OnDeviceStatusChangedEventRaised;
             foreach (var deviceStatus in deviceStatusInfo)
             {
-               if (deviceStatus.DeviceStatus != DeviceStatusEnum.Stopped || deviceStatus.DeviceStatus != DeviceStatusEnum.Stopping)
+               if (deviceStatus.DeviceStatus != DeviceStatusEnum.Stopped && deviceStatus.DeviceStatus != DeviceStatusEnum.Stopping)
                {
                   _acquisitionManager.SetDeviceOperatingMode(deviceStatus.Name, DeviceOperatingModeEnum.On);
                   _auditTrailManager.LogEventRecord(string.Format(AuditTrailStrings.ChangeDeviceMode, deviceStatus.Name, AuditTrailStrings.DeviceModeOn), string.Empty, string.Empty);

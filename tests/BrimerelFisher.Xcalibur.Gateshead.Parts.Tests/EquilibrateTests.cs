@@ -56,6 +56,22 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Tests
         }
 
         [Fact]
+        public async Task AutoStartMs_LeavesAStoppedDeviceOff()
+        {
+            using (var host = await TestHost.StartAsync(GhConfigurationType.Full, new[] { true }))
+            {
+                var acquisition = (AcquisitionManager)host.Get<IAcquisitionManager>();
+                acquisition.Devices.Add(new DeviceDetailStatus { Name = "LC", DeviceStatus = DeviceStatusEnum.NotReady });
+                acquisition.Devices.Add(new DeviceDetailStatus { Name = "AS", DeviceStatus = DeviceStatusEnum.Stopped });
+
+                await host.Get<IEquilibrateManager>().AutoStartMs();
+
+                Assert.Equal(DeviceStatusEnum.Stopped, acquisition.Devices[1].DeviceStatus);
+                Assert.Equal(new[] { "Device LC mode changed to On" }, ((AuditTrailManager)host.Get<IAuditTrailManager>()).Records);
+            }
+        }
+
+        [Fact]
         public async Task ValidateMethod_IsValidOnlyForAMethodFileThatExists()
         {
             using (var host = await TestHost.StartAsync(GhConfigurationType.Full, new[] { true }))

@@ -361,10 +361,13 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
                     _equilibrateManager.IsEquilibrating = false;
                     await _acquisitionManager.Resume();
                 }
+                else
+                {
+                    System.Threading.Thread.Sleep(int.Parse(ConfigurationManager.AppSettings["EquilibrateLcStartupDelay"]));
+                    message = EquilibrateLC.EquilibrateLCStartedMessage;
+                    ShowMessage(message, MessageBoxImage.Asterisk);
+                }
 
-                System.Threading.Thread.Sleep(int.Parse(ConfigurationManager.AppSettings["EquilibrateLcStartupDelay"]));
-                message = EquilibrateLC.EquilibrateLCStartedMessage;
-                ShowMessage(message, MessageBoxImage.Asterisk);
                 _openEquilibrateBarTriStateCommandItem.IsEnabled = true;
                 _equilibrateMenuItem.IsEnabled = true;
                 UpdateEquilibrateLcToolbarAndMenuItem(_openEquilibrateBarTriStateCommandItem,
