@@ -382,7 +382,7 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
         }
 
         private void UpdateEquilibrateLcToolbarAndMenuItem(ToolBarTriStateCommandItem toolBarToggleItem,
-            MenuCommandItem equilibrateMenuItem, bool isAcquisitionRunning = true)
+            MenuCommandItem equilibrateMenuItem, bool isAcquisitionIdle = true)
         {
             _dispatcher.Invoke(() =>
             {
@@ -401,7 +401,7 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
                     equilibrateMenuItem.DisplayName = EquilibrateLC.EquilibrateMenuStart;
                 }
 
-                if (!isAcquisitionRunning)
+                if (!isAcquisitionIdle)
                 {
                     toolBarToggleItem.DisplayName = EquilibrateLC.EquilibrateMenuAcquisitionRunning;
                 }

@@ -160,9 +160,9 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
         /// </returns>
         public Task<string> Validate(string cardId)
         {
-            var currentClient = new TaskCompletionSource<string>();
-            currentClient.SetResult(string.Empty);
-            return currentClient.Task;
+            var completionSource = new TaskCompletionSource<string>();
+            completionSource.SetResult(string.Empty);
+            return completionSource.Task;
         }
 
         /// <summary>

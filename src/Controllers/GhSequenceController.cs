@@ -34,7 +34,7 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
         private readonly IExperimentManager _experimentManager;
         private readonly ICapabilityManager _capabilityManager;
         private IApplicationControllerBase _applicationController;
-        private IReadOnlyDictionary<CapabilityTypes, BaseCapability> _capabilites;
+        private IReadOnlyDictionary<CapabilityTypes, BaseCapability> _capabilities;
         private GatesheadConfigurationResponse _gatesheadConfiguration;
         private Dictionary<string, string> _cardMethodInfo;
         private static string RecentUsedMethodFilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), FolderProgramDataGHPath, RecentUsedMethodFileJson);
@@ -83,13 +83,13 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
         /// <param name="capabilities">The capabilities.</param>
         public void SetSequenceCapabilities(IReadOnlyDictionary<CapabilityTypes, BaseCapability> capabilities)
         {
-            _capabilites = capabilities;
+            _capabilities = capabilities;
 
-            if (_capabilites != null && _capabilites.ContainsKey(CapabilityTypes.GhInfo))
+            if (_capabilities != null && _capabilities.ContainsKey(CapabilityTypes.GhInfo))
             {
-                RunMode = ((GhInfoCapability)_capabilites[CapabilityTypes.GhInfo]).RunMode;
-                FailOverMode = IsLcModeTandem ? ((GhInfoCapability)_capabilites[CapabilityTypes.GhInfo]).FailOverMode : GhInfoCapability.GhFailOverMode.Disable;
-                ((GhInfoCapability)_capabilites[CapabilityTypes.GhInfo]).FailOverMode = FailOverMode;
+                RunMode = ((GhInfoCapability)_capabilities[CapabilityTypes.GhInfo]).RunMode;
+                FailOverMode = IsLcModeTandem ? ((GhInfoCapability)_capabilities[CapabilityTypes.GhInfo]).FailOverMode : GhInfoCapability.GhFailOverMode.Disable;
+                ((GhInfoCapability)_capabilities[CapabilityTypes.GhInfo]).FailOverMode = FailOverMode;
             }
         }
 
@@ -272,7 +272,7 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
             string key;
             try
             {
-                key = ec.ExtraColumns.Keys.Single((string key2) => key2.Contains("GhCardPosition"));
+                key = ec.ExtraColumns.Keys.Single((string columnKey) => columnKey.Contains("GhCardPosition"));
             }
             catch (InvalidOperationException e)
             {
@@ -343,9 +343,9 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
             sequence.Info.SetExtensionInfo(extensionInfo);
             foreach (SampleInformation sample in sequence.Samples)
             {
-                var extainfo = sample.GetExtensionInfo();
-                extainfo.CapabilityData[CapabilityTypes.GhInfo]["GhCardPosition"] = "Right";
-                sample.SetExtensionInfo(extainfo);
+                var sampleExtensionInfo = sample.GetExtensionInfo();
+                sampleExtensionInfo.CapabilityData[CapabilityTypes.GhInfo]["GhCardPosition"] = "Right";
+                sample.SetExtensionInfo(sampleExtensionInfo);
             }
         }
 
