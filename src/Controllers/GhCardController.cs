@@ -224,8 +224,7 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
         {
             try
             {
-                var result = await GetGhCardStatusAll().ConfigureAwait(false);
-                _cardStatusAll = result;
+                _cardStatusAll = await GetGhCardStatusAll().ConfigureAwait(false);
                 GhCardInsertedSetter(IsGhScenario());
             }
             catch (Exception exc)
@@ -329,8 +328,7 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
             var modelEdit = (ISystemModelGhEdit)model;
             try
             {
-                var result = await GatesheadConfigurationResponse(millisecondsTimeout: ghClientTimeout).ConfigureAwait(false);
-                modelEdit.GatesheadConfiguration = result;
+                modelEdit.GatesheadConfiguration = await GatesheadConfigurationResponse(millisecondsTimeout: ghClientTimeout).ConfigureAwait(false);
                 await CheckAnyGhCardHasInsertState();
             }
             catch (System.Threading.Tasks.TaskCanceledException)

@@ -118,8 +118,7 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Services
       {
          try
          {
-            var result = await _ghCardClient.StartEquilibration(CardId, MethodFileName);
-            return result;
+            return await _ghCardClient.StartEquilibration(CardId, MethodFileName);
          }
          catch (Exception ex)
          {
@@ -170,14 +169,12 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Services
 
       public async Task<bool> IsAcquisitionPaused()
       {
-         var result = await _acquisitionManager.IsPaused();
-         return result;
+         return await _acquisitionManager.IsPaused();
       }
 
       public async Task<bool> PauseAcquisition()
       {
-         var result = await _acquisitionManager.Pause();
-         return result;
+         return await _acquisitionManager.Pause();
       }
 
       public bool IsEquilibrating { get; set; }

@@ -106,8 +106,7 @@ namespace BrimerelFisher.Xcalibur.Gateshead.ViewModels.EquilibrateLC
 
       private void RaiseCloseDialogRequested(bool dialogResult)
       {
-         var handler = CloseWindowRequested;
-         handler?.Invoke(this, new CloseWindowRequestedEventArgs(dialogResult));
+         CloseWindowRequested?.Invoke(this, new CloseWindowRequestedEventArgs(dialogResult));
       }
    }
 }
