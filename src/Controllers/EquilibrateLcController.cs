@@ -235,8 +235,11 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
         private async Task CancelEquilibrateExecute()
         {
             var result = await _equilibrateManager.Cancel();
-            _auditTrailManager.LogEventRecordAndCommit(AuditTrailStrings.LCEquilibrationStopped, "", "");
-            if (!result)
+            if (result)
+            {
+                _auditTrailManager.LogEventRecordAndCommit(AuditTrailStrings.LCEquilibrationStopped, "", "");
+            }
+            else
             {
                 var error = EquilibrateLC.EquilibrateLCStopError;
                 ShowMessage(error, MessageBoxImage.Exclamation);
@@ -331,6 +334,8 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
                 catch (Exception e)
                 {
                     _logger.LogError(e);
+                    _openEquilibrateBarTriStateCommandItem.IsEnabled = true;
+                    _equilibrateMenuItem.IsEnabled = true;
                 }
             }
         }
@@ -353,7 +358,6 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
             if (paused)
             {
                 var result = await _equilibrateManager.Equilibrate();
-                _auditTrailManager.LogEventRecordAndCommit(AuditTrailStrings.LCEquilibrationStarted, "", "");
                 if (!result)
                 {
                     message = EquilibrateLC.EquilibrateLCStartError;
@@ -363,6 +367,7 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
                 }
                 else
                 {
+                    _auditTrailManager.LogEventRecordAndCommit(AuditTrailStrings.LCEquilibrationStarted, "", "");
                     System.Threading.Thread.Sleep(int.Parse(ConfigurationManager.AppSettings["EquilibrateLcStartupDelay"]));
                     message = EquilibrateLC.EquilibrateLCStartedMessage;
                     ShowMessage(message, MessageBoxImage.Asterisk);
@@ -457,6 +462,8 @@ namespace BrimerelFisher.Xcalibur.Gateshead.Controllers
                 _isDisposed = true;
                 _equilibrateManager.EquilibrateStart -= OnEquilibrateStart;
                 _equilibrateManager.EquilibrateCompleted -= OnEquilibrateCompleted;
+                _equilibrateManager.AcquisitionStatusChanged -= OnAcquisitionStatusChanged;
+                _applicationController.SystemModel.ModelChanged -= OnModelChanged;
             }
         }
     }

@@ -80,7 +80,7 @@ namespace BrimerelFisher.Xcalibur.Gateshead.ViewModels.EquilibrateLC
 
          if (!string.IsNullOrEmpty(MethodFileName))
          {
-            fileOpenDialogOptions.InitialDirectory = MethodFileName;
+            fileOpenDialogOptions.InitialDirectory = Path.GetDirectoryName(MethodFileName);
          }
 
          var result = _fileDialogService.ShowFileOpenDialog(null, fileOpenDialogOptions);
